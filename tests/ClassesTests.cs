@@ -1,6 +1,8 @@
+using System;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -36,24 +38,24 @@ namespace ZenreRo.Tests
 		{
 			Janela.NaThreadDaJanela(() =>
 			{
-			using (Form form = new Form())
-			{
-				Panel conteudo = new Panel();
-				CategoryPanel categoria = new CategoryPanel("Eventos", Color.SteelBlue, conteudo);
-				form.Controls.Add(categoria);
-				form.Show();
-				int aberta = categoria.Height;
-				MethodInfo clique = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
-				Label cabecalho = categoria.Controls.OfType<Label>().Single();
+				using (Form form = new Form())
+				{
+					Panel conteudo = new Panel();
+					CategoryPanel categoria = new CategoryPanel("Eventos", Color.SteelBlue, conteudo);
+					form.Controls.Add(categoria);
+					form.Show();
+					int aberta = categoria.Height;
+					Label cabecalho = categoria.Controls.OfType<Label>().Single();
+					MethodInfo clique = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
 
-				clique.Invoke(cabecalho, new object[] { System.EventArgs.Empty });
-				Assert.False(conteudo.Visible);
-				Assert.Equal(cabecalho.Height, categoria.Height);
+					clique.Invoke(cabecalho, new object[] { EventArgs.Empty });
+					Assert.False(conteudo.Visible);
+					Assert.Equal(cabecalho.Height, categoria.Height);
 
-				clique.Invoke(cabecalho, new object[] { System.EventArgs.Empty });
-				Assert.True(conteudo.Visible);
-				Assert.Equal(aberta, categoria.Height);
-			}
+					clique.Invoke(cabecalho, new object[] { EventArgs.Empty });
+					Assert.True(conteudo.Visible);
+					Assert.Equal(aberta, categoria.Height);
+				}
 			});
 		}
 
@@ -62,14 +64,14 @@ namespace ZenreRo.Tests
 		{
 			Janela.NaThreadDaJanela(() =>
 			{
-			ToastNotification toast = new ToastNotification("Teste", 100);
-			Assert.True(toast.Visible);
-			for (int i = 0; i < 100 && !toast.IsDisposed; i++)
-			{
-				Application.DoEvents();
-				System.Threading.Thread.Sleep(20);
-			}
-			Assert.True(toast.IsDisposed);
+				ToastNotification toast = new ToastNotification("Teste", 100);
+				Assert.True(toast.Visible);
+				for (int i = 0; i < 100 && !toast.IsDisposed; i++)
+				{
+					Application.DoEvents();
+					Thread.Sleep(20);
+				}
+				Assert.True(toast.IsDisposed);
 			});
 		}
 	}

@@ -22,7 +22,7 @@ namespace ZenreRo.Tests
 			var janela = new Janela(versaoServidor, ambosJogos);
 			janela.Rodar(async form =>
 			{
-				await Janela.Esperar(() => Janela.Controles(form).OfType<CategoryPanel>().Any());
+				await Janela.Esperar(() => Janela.Botoes(form)[0].Enabled); // Notícias e verificação concluídas
 				var cabecalhos = Janela.Controles(form).OfType<CategoryPanel>()
 					.Select(c => c.Controls.OfType<Label>().Single().Text);
 				Assert.Equal(titulos, cabecalhos);
@@ -109,7 +109,7 @@ namespace ZenreRo.Tests
 			});
 
 			string registro = Path.Combine(janela.Pasta, "jogo_iniciado.txt");
-			for (int i = 0; i < 100 && !File.Exists(registro); i++) System.Threading.Thread.Sleep(50);
+			for (int i = 0; i < 100 && !(File.Exists(registro) && File.ReadAllText(registro).EndsWith("\n")); i++) System.Threading.Thread.Sleep(50);
 			Assert.Equal(exe, File.ReadAllText(registro).Trim());
 		}
 	}

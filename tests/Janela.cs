@@ -12,14 +12,13 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
-using ZenreRo;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace ZenreRo.Tests
 {
-	// Abre o Form1 como o Main o abre (Application.Run numa thread própria), numa pasta nova,
-	// contra o servidor substituto de stubs/, e responde às caixas de mensagem que ele mostrar.
+	// Abre o Form1 como o Main o abre (Application.Run), numa pasta nova, contra o servidor
+	// substituto de stubs/, e responde "Não" às caixas de mensagem que ele mostrar.
 	public class Janela
 	{
 		public static readonly string Stubs = AcharStubs(AppContext.BaseDirectory);
@@ -27,7 +26,6 @@ namespace ZenreRo.Tests
 
 		public string Pasta = Path.Combine(Path.GetTempPath(), "launcher-" + Guid.NewGuid().ToString("N"));
 		public List<string> Dialogos = new List<string>(); // Títulos das caixas de mensagem mostradas
-		public DialogResult Resposta = DialogResult.No;
 		public bool Servidor = true;
 		private readonly string[] jogos;
 
@@ -68,7 +66,7 @@ namespace ZenreRo.Tests
 						if (f.GetType().Name == "MessageBoxForm" && respondidas.Add(f))
 						{
 							Dialogos.Add(f.Text);
-							f.DialogResult = Resposta;
+							f.DialogResult = DialogResult.No;
 						}
 					}
 					if (fim)
