@@ -11,7 +11,6 @@ grep -oP 'gameExe\w+ = "\K[^"]+' src/Form1.cs | while read -r exe; do cp stubs/g
 [ -f "$dir/versao.txt" ] || echo 1.0.0 > "$dir/versao.txt"
 
 port=${PORT:-8765}
-python3 stubs/update_server.py "$port" &
-trap 'kill $!' EXIT
+python3 stubs/update_server.py "$port" &  # Termina junto com este script
 cd "$dir"
 http_proxy=http://127.0.0.1:$port mono Launcher.exe

@@ -6,7 +6,7 @@ stubs/update/. É usado como proxy HTTP (http_proxy, ou WebRequest.DefaultWebPro
 a linha do pedido traz a URL inteira, e o caminho dela escolhe o arquivo.
 Uso: update_server.py PORTA (0 escolhe uma porta livre); imprime a porta em que escuta, em 127.0.0.1.
 """
-import functools, http.server, os, sys, urllib.parse
+import functools, http.server, os, sys, threading, time, urllib.parse
 
 
 class Handler(http.server.SimpleHTTPRequestHandler):
@@ -18,4 +18,14 @@ server = http.server.ThreadingHTTPServer(
     ("127.0.0.1", int(sys.argv[1])),
     functools.partial(Handler, directory=os.path.dirname(os.path.abspath(__file__))))
 print(server.server_address[1], flush=True)
+
+
+def vigiar(pai=os.getppid()):
+    # Termina junto com quem o iniciou (os testes, o start.sh)
+    while os.getppid() == pai:
+        time.sleep(1)
+    os._exit(0)
+
+
+threading.Thread(target=vigiar, daemon=True).start()
 server.serve_forever()

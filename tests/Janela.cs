@@ -150,12 +150,12 @@ namespace ZenreRo.Tests
 
 		private static int IniciarServidor()
 		{
+			// O servidor termina sozinho junto com este processo
 			Process servidor = Process.Start(new ProcessStartInfo("python3", $"\"{Path.Combine(Stubs, "update_server.py")}\" 0")
 			{
 				UseShellExecute = false,
 				RedirectStandardOutput = true
 			});
-			AppDomain.CurrentDomain.ProcessExit += (s, e) => servidor.Kill();
 			return int.Parse(servidor.StandardOutput.ReadLine());
 		}
 
