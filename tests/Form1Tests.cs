@@ -39,7 +39,7 @@ namespace ZenreRo.Tests
 		[Fact]
 		public void VerificacaoDeVersao_LiberaOsBotoesSoAposUmaVerificacaoBoa()
 		{
-			// Versão igual: sem atualização, botões liberados
+			// Versão igual (e arquivos do jogo presentes): sem atualização nem reparo, botões liberados
 			var janela = new Janela(versaoServidor, ambosJogos);
 			janela.Rodar(form => Janela.Esperar(() => Janela.Botoes(form)[0].Enabled));
 			Assert.Empty(janela.Dialogos);
@@ -83,13 +83,10 @@ namespace ZenreRo.Tests
 		}
 
 		[Fact]
-		public void ArquivosDoJogo_PedeReparoSoQuandoFaltaUm()
+		public void ArquivosDoJogo_PedeReparoQuandoFaltaUm()
 		{
-			var janela = new Janela(versaoServidor, ambosJogos);
-			janela.Rodar(form => Janela.Esperar(() => Janela.Botoes(form)[0].Enabled));
-			Assert.Empty(janela.Dialogos);
-
-			janela = new Janela(versaoServidor, "gameExeOpengl");
+			// Com todos presentes não pergunta nada: é a primeira janela do teste de versão
+			var janela = new Janela(versaoServidor, "gameExeOpengl");
 			janela.Rodar(form => Janela.Esperar(() => janela.Dialogos.Count > 0));
 			Assert.Equal(new[] { "Arquivos Corrompidos" }, janela.Dialogos);
 		}
