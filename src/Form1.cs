@@ -259,15 +259,16 @@ namespace ZenreRo
 		// Cria uma imagem padrão caso os recursos não carreguem
 		private Image CriarImagemPadrao()
 		{
-			Bitmap bmp = new Bitmap(LARGURA_IMAGEM, 40); // Altura de 40px para cada botão
+			Bitmap bmp = new Bitmap(LARGURA_IMAGEM, ALTURA_IMAGEM); // 40px de altura para cada um dos 3 botões
 			using (Graphics g = Graphics.FromImage(bmp))
 			{
 				// Fundo sólido
 				g.Clear(Color.FromArgb(52, 152, 219));
 
-				// Texto indicativo
-				g.DrawString("Botão", new Font("Segoe UI", 12, FontStyle.Bold),
-					Brushes.White, 70, 10);
+				// Texto indicativo em cada botão
+				for (int y = 10; y < ALTURA_IMAGEM; y += 40)
+					g.DrawString("Botão", new Font("Segoe UI", 12, FontStyle.Bold),
+						Brushes.White, 70, y);
 			}
 			return bmp;
 		}
@@ -663,7 +664,9 @@ namespace ZenreRo
 								g.FillRectangle(brush, 0, 0, img.Width, img.Height);
 							}
 						}
+						Image anterior = btn.Image;
 						btn.Image = img;
+						anterior.Dispose();
 					}
 					catch
 					{
@@ -675,7 +678,9 @@ namespace ZenreRo
 			btn.MouseLeave += (s, e) =>
 			{
 				// Restaura a imagem original
+				Image anterior = btn.Image;
 				btn.Image = RecortarParteImagem(indice);
+				anterior?.Dispose();
 			};
 
 			return btn;
@@ -809,6 +814,7 @@ namespace ZenreRo
 							if (!string.IsNullOrEmpty(newsItem.color))
 							{
 								Color titleColor = Color.FromName(newsItem.color);
+								txtContent.Select(0, newsItem.title.Length);
 								txtContent.SelectionColor = titleColor;
 							}
 						}
@@ -1069,7 +1075,11 @@ exit";
 					}
 				}
 
-				ShowToast("✅ Reparo concluído!", 2000);
+				if (filesToCheck.All(File.Exists))
+					ShowToast("✅ Reparo concluído!", 2000);
+				else
+					MessageBox.Show("Não foi possível reparar os arquivos do jogo.", "Erro",
+									MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 			catch (Exception ex)
 			{

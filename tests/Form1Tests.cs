@@ -83,12 +83,12 @@ namespace ZenreRo.Tests
 		}
 
 		[Fact]
-		public void ArquivosDoJogo_PedeReparoQuandoFaltaUm()
+		public void ArquivosDoJogo_PedeReparoQuandoFaltaUmENaoODaPorReparado()
 		{
 			// Com todos presentes não pergunta nada: é a primeira janela do teste de versão
-			var janela = new Janela(versaoServidor, "gameExeOpengl");
-			janela.Rodar(form => Janela.Esperar(() => janela.Dialogos.Count > 0));
-			Assert.Equal(new[] { "Arquivos Corrompidos" }, janela.Dialogos);
+			var janela = new Janela(versaoServidor, "gameExeOpengl") { Resposta = DialogResult.Yes };
+			janela.Rodar(form => Janela.Esperar(() => janela.Dialogos.Count > 1));
+			Assert.Equal(new[] { "Arquivos Corrompidos", "Erro" }, janela.Dialogos);
 		}
 
 		[Theory]

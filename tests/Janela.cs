@@ -18,7 +18,7 @@ using Xunit;
 namespace ZenreRo.Tests
 {
 	// Abre o Form1 como o Main o abre (Application.Run), numa pasta nova, contra o servidor
-	// substituto de stubs/, e responde "Não" às caixas de mensagem que ele mostrar.
+	// substituto de stubs/, e responde às caixas de mensagem que ele mostrar.
 	public class Janela
 	{
 		public static readonly string Stubs = AcharStubs(AppContext.BaseDirectory);
@@ -27,6 +27,7 @@ namespace ZenreRo.Tests
 		public string Pasta = Path.Combine(Path.GetTempPath(), "launcher-" + Guid.NewGuid().ToString("N"));
 		public List<string> Dialogos = new List<string>(); // Títulos das caixas de mensagem mostradas
 		public bool Servidor = true;
+		public DialogResult Resposta = DialogResult.No; // Resposta às caixas de mensagem
 		private readonly string[] jogos;
 
 		// jogos: campos do Form1 com os executáveis que a pasta terá (gameExeOpengl, gameExeDx9)
@@ -66,7 +67,7 @@ namespace ZenreRo.Tests
 						if (f.GetType().Name == "MessageBoxForm" && respondidas.Add(f))
 						{
 							Dialogos.Add(f.Text);
-							f.DialogResult = DialogResult.No;
+							f.DialogResult = Resposta;
 						}
 					}
 					if (fim)
