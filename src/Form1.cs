@@ -266,9 +266,9 @@ namespace ZenreRo
 				g.Clear(Color.FromArgb(52, 152, 219));
 
 				// Texto indicativo em cada botão
-				for (int y = 10; y < ALTURA_IMAGEM; y += 40)
-					g.DrawString("Botão", new Font("Segoe UI", 12, FontStyle.Bold),
-						Brushes.White, 70, y);
+				using (Font fonte = new Font("Segoe UI", 12, FontStyle.Bold))
+					for (int y = 10; y < ALTURA_IMAGEM; y += 40)
+						g.DrawString("Botão", fonte, Brushes.White, 70, y);
 			}
 			return bmp;
 		}
