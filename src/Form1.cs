@@ -5,12 +5,9 @@ using System.Net;
 using System.Threading.Tasks;
 using System.Diagnostics;
 using System.IO;
-using System.Security.Principal;
 using Newtonsoft.Json;
-using System.Security.Cryptography;
 using System.Text;
 using System.Linq;
-using ZenreRo;
 
 namespace ZenreRo
 {
