@@ -351,7 +351,7 @@ namespace ZenreRo
 			try
 			{
 				// Cria um retângulo do tamanho do botão
-				Rectangle destRect = new Rectangle(0, yOffset, LARGURA_IMAGEM, alturaBotao);
+				Rectangle srcRect = new Rectangle(0, yOffset, LARGURA_IMAGEM, alturaBotao);
 
 				// Cria um bitmap para desenhar a parte
 				Bitmap bitmapParte = new Bitmap(LARGURA_IMAGEM, alturaBotao);
@@ -364,7 +364,7 @@ namespace ZenreRo
 					// Desenha a parte da imagem original no bitmap de destino
 					g.DrawImage(imagemBotoes,
 						0, 0,
-						destRect, // Área do botão na imagem original
+						srcRect, // Área do botão na imagem original
 						GraphicsUnit.Pixel);
 				}
 
