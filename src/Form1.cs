@@ -48,7 +48,7 @@ namespace ZenreRo
 		private bool isDragging = false;
 		private Point lastLocation;
 
-		// 🎨 Recursos embutidos (OTIMIZADOS)
+		// 🎨 Recursos embutidos
 		private Image imagemBotoes; // Imagem única dos botões (200x122)
 		private Image imagemFundo; // Imagem de fundo opcional
 		private const int LARGURA_IMAGEM = 200;
@@ -181,7 +181,7 @@ namespace ZenreRo
 		}
 
 		// ============================================
-		// FUNÇÕES PARA CARREGAR RECURSOS EMBUTIDOS (OTIMIZADAS)
+		// FUNÇÕES PARA CARREGAR RECURSOS EMBUTIDOS
 		// ============================================
 
 		private void CarregarRecursosEmbutidos()
